@@ -178,7 +178,7 @@ public class GameManager : MonoBehaviour
 	void DisableShoots()
 	{
 		foreach (GameObject o in disableShoot) {
-			
+			o.SetActive(false);
 		}
 	}
 

@@ -121,9 +121,11 @@ public class GunSelection : MonoBehaviour
 	{
 		if (currentGun == 2) 
 		{
+			GSF_InAppController.Instance.BuyInAppProduct(1);
 		} 
 		else if (currentGun == 3) 
 		{
+			GSF_InAppController.Instance.BuyInAppProduct(2);
 		}
 
 	}

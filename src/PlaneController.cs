@@ -85,6 +85,7 @@ public class PlaneController : MonoBehaviour
         flyAudio.Play();
         fireButton.SetActive(false);
         isSharkMode=false;
+        SetFireValue();
     }
 
     void OnDisable()
@@ -99,7 +100,7 @@ public class PlaneController : MonoBehaviour
         {
             bullets[0].GetComponent<BulletScript>().damage=8;
         }
-        else if(PlayerPrefs.GetInt("gunLevel")==8)
+        else if(PlayerPrefs.GetInt("gunLevel")==2)
         {
             bullets[0].GetComponent<BulletScript>().damage=6;
         }
