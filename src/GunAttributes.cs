@@ -8,7 +8,7 @@ public class GunAttributes : MonoBehaviour
 	public bool locked=true; 
 	public float price = 2;
 	// Use this for initialization
-	void Start () 
+	void Awake () 
 	{
 
 		// Gun 1 is never unlocked from saved data; its lock state comes only from the Inspector.
