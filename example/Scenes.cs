@@ -69,7 +69,7 @@ public static class Scenes
         Add<MissileMover>(missile, m => { m.Lifetime = 5; m.collisionEffect = explosion; });
         var bullet = Obj("EnemyBullet", prefabs, layer: 2);
         Add<Rigidbody>(bullet).useGravity = false;
-        Sphere<BoxCollider>(bullet, 0.2f, true);
+        Sphere<BoxCollider>(bullet, 0.05f, true);
         Add<MoverBullet>(bullet, m => { m.Lifetime = 3; m.Speed = 40; m.damage = 5; });
 
         var canvas = Obj("Canvas").transform;
@@ -111,9 +111,9 @@ public static class Scenes
         var spawnPoints = Obj("SpawnPoints").transform;
         Obj("Spawn0", spawnPoints, 0, 20, 0);
         Obj("Spawn1", spawnPoints, 5, 20, -5);
-        var seaBound = Obj("SeaBound", null, 0, -85, 0, tag: "seabound", layer: 4);
+        var seaBound = Obj("SeaBound", null, 0, -90, 0, tag: "seabound", layer: 4);
         Sphere<BoxCollider>(seaBound, 100, true);
-        Sphere<BoxCollider>(Obj("Water", null, 0, -85, 0, tag: "water", layer: 4), 100, true);
+        Sphere<BoxCollider>(Obj("Water", null, 0, -90, 0, tag: "water", layer: 4), 100, true);
 
         var player = Obj("Player", null, 0, 20, 0, tag: "Player", layer: 8);
         var body = Add<Rigidbody>(player);
@@ -190,7 +190,7 @@ public static class Scenes
         var objective = Obj("Objective1", active: false).transform;
         var showupText = Label("ShowupText", canvas, "+100", false).gameObject;
 
-        var shooter = Obj("Shooter", objective, 0, 20, 18, tag: "Enemy");
+        var shooter = Obj("Shooter", objective, 0, 20, 25, tag: "Enemy");
         Sphere<CapsuleCollider>(shooter, 2.5f);
         Add<Animator>(shooter);
         Add<AudioSource>(shooter);
@@ -232,7 +232,7 @@ public static class Scenes
         Add<AudioSource>(idle);
         Add<CarSound>(car, s => { s.idleAudio = idle; s.rb = carBody; });
 
-        var dragon = Obj("Dragon", objective, 0, 20, -25, tag: "AIDragon");
+        var dragon = Obj("Dragon", objective, 0, 20, -22, tag: "AIDragon");
         Sphere<BoxCollider>(dragon, 2.5f);
         Add<Animator>(dragon).events = new() { ["attack"] = new[] { "EnableFire" }, ["fly"] = new[] { "DisableFire" } };
         var dragonAudio = Add<AudioSource>(dragon);

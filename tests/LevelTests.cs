@@ -82,7 +82,7 @@ public class LevelTests : Play
     {
         Application.platform = RuntimePlatform.Android;
         Load("GamePlay");
-        Do("click GameManager.StartMission", "press FireBullets", "wait 1", "release FireBullets", "wait 149");
+        Do("click GameManager.StartMission", "wait 150");
         Assert.Equal(0.5f, Part<Image>("TimeBar").fillAmount, 2);
         Do("wait 141");
         Assert.True(Shown("MoreTimeDialog"));
@@ -102,7 +102,7 @@ public class LevelTests : Play
     public void J11_OnTheDesktopTimeRunsOutWithNoOfferAndLoses()
     {
         Load("GamePlay");
-        Do("click GameManager.StartMission", "press FireBullets", "wait 1", "release FireBullets", "wait 298");
+        Do("click GameManager.StartMission", "wait 299");
         Assert.False(Shown("LoseDialog"));
         Do("wait 2");
         Assert.False(Shown("MoreTimeDialog"));
@@ -115,7 +115,7 @@ public class LevelTests : Play
     {
         Application.platform = RuntimePlatform.Android;
         Load("GamePlay");
-        Do("click GameManager.StartMission", "press FireBullets", "wait 1", "release FireBullets", "wait 290");
+        Do("click GameManager.StartMission", "wait 291");
         Do("click UIManager1.RewardedVideoNo");
         Assert.False(Shown("MoreTimeDialog"));
         Assert.Equal(1, Time.timeScale);
