@@ -44,7 +44,7 @@ public static class Commands
         int dot = target.LastIndexOf('.');
         string name = target.Substring(0, dot), method = target.Substring(dot + 1);
         var type = typeof(GameManager).Assembly.GetType(name);
-        object receiver = type == null ? Engine.Find(name)
+        object receiver = type == null || !type.IsSubclassOf(typeof(Component)) ? Engine.Find(name)
             : typeof(UnityEngine.Object).GetMethod("FindObjectOfType").MakeGenericMethod(type).Invoke(null, null);
         var m = receiver?.GetType().GetMethod(method);
         if (m == null)

@@ -14,6 +14,10 @@ string line;
 while ((line = Console.ReadLine()) != null)
 {
     Console.WriteLine("> " + line);
-    Commands.Run(line);
+    try { Commands.Run(line); }
+    catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is InvalidCastException)
+    {
+        Console.WriteLine("Can't read: " + line);
+    }
 }
 PlayerPrefs.Save();

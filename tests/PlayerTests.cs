@@ -13,7 +13,10 @@ public class PlayerTests : Play
     {
         Load("GamePlay");
         Do("click GameManager.StartMission", "wait 0.1");
-        Assert.InRange(Obj("Crosshair").transform.position.z, 25, 33);
+        var crossHair = Obj("Crosshair").transform.position;
+        Assert.Equal(500, crossHair.x, 2);
+        Assert.Equal(500, crossHair.y, 2);
+        Assert.InRange(crossHair.z, 25, 33);
         var gun = Obj("Bullets0").transform;
         var toShooter = Obj("Shooter").transform.position - gun.position;
         Assert.InRange(Vector3.Distance(gun.position + gun.forward * toShooter.magnitude, Obj("Shooter").transform.position), 0, 2.5f);
