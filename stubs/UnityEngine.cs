@@ -38,8 +38,6 @@ namespace UnityEngine
             o.id = ++count;
             return o;
         }
-
-        public override string ToString() => name;
     }
 
     public class GameObject : Object
@@ -89,7 +87,7 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public string tag => gameObject.tag;
         public bool CompareTag(string tag) => gameObject.CompareTag(tag);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
@@ -439,15 +437,13 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction { }
-
-    public class WaitForSeconds : YieldInstruction
+    public class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal string scene;
         public float progress;

@@ -22,6 +22,8 @@ public class LevelTests : Play
         Assert.True(Obj("HealthLevel2").activeSelf);
         Assert.True(Shown("StoryDialog"));
         Assert.Equal(1, PlayerPrefs.GetInt("Start"));
+        Load("GamePlay");
+        Assert.Contains(Obj("Player").transform.position.ToString(), new[] { "(0.0, 20.0, 0.0)", "(5.0, 20.0, -5.0)" });
     }
 
     [Fact]
