@@ -61,6 +61,7 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
+        internal GameObject gameObject;
     }
 
     public static class Physics
@@ -80,7 +81,7 @@ namespace UnityEngine
         static Collider[] Colliders() => Engine.All<Collider>().Where(c => c.enabled).ToArray();
 
         /// <summary>The nearest sphere on the mask's layers that the ray enters from outside.</summary>
-        static bool Cast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask, bool triggers, out RaycastHit hitInfo, List<GameObject> hit = null)
+        static bool Cast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask, bool triggers, out RaycastHit hitInfo)
         {
             var d = direction.normalized;
             float best = maxDistance;
@@ -96,8 +97,7 @@ namespace UnityEngine
                 best = t;
                 found = c.gameObject;
             }
-            hitInfo = new RaycastHit { point = origin + d * best };
-            hit?.Add(found);
+            hitInfo = new RaycastHit { point = origin + d * best, gameObject = found };
             return found != null;
         }
 
@@ -138,12 +138,9 @@ namespace UnityEngine
             touching = now;
             foreach (var ps in Engine.All<ParticleSystem>())
             {
-                ps.hit = null;
-                var hit = new List<GameObject>();
-                if (!ps.isPlaying || !Cast(ps.transform.position, ps.transform.forward, 100, ~4, false, out var info, hit)) continue;
-                ps.hit = hit[0];
-                ps.hitPoint = info.point;
-                Engine.SendAll(ps.gameObject, "OnParticleCollision", ps.hit);
+                ps.hit = default;
+                if (ps.isPlaying && Cast(ps.transform.position, ps.transform.forward, 100, ~4, false, out ps.hit))
+                    Engine.SendAll(ps.gameObject, "OnParticleCollision", ps.hit.gameObject);
             }
         }
 
@@ -158,8 +155,7 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool playOnAwake;
-        internal GameObject hit;
-        internal Vector3 hitPoint;
+        internal RaycastHit hit;
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
@@ -177,7 +173,7 @@ namespace UnityEngine
         public static int GetCollisionEvents(this ParticleSystem ps, GameObject go, List<ParticleCollisionEvent> collisionEvents)
         {
             collisionEvents.Clear();
-            if (ps.hit == go) collisionEvents.Add(new ParticleCollisionEvent { intersection = ps.hitPoint });
+            if (ps.hit.gameObject == go) collisionEvents.Add(new ParticleCollisionEvent { intersection = ps.hit.point });
             return collisionEvents.Count;
         }
     }
