@@ -239,7 +239,7 @@ namespace UnityEngine
             foreach (var b in Live(true)) Send(b, "Update");
             foreach (var b in Live(true))
                 if (b.GetComponent<Animator>() is { enabled: true }) Send(b, "OnAnimatorMove");
-            foreach (var call in invokes.Where(c => c.frame < Time.frameCount && c.due <= Time.now + 1e-4).ToArray())
+            foreach (var call in invokes.Where(c => c.frame < Time.frameCount && Due(c.due)).ToArray())
             {
                 invokes.Remove(call);
                 if (call.owner.gameObject.activeInHierarchy) Send(call.owner, call.name);
@@ -247,7 +247,7 @@ namespace UnityEngine
             foreach (var call in routines.ToArray())
                 if (!call.owner.gameObject.activeInHierarchy) routines.Remove(call);
                 else if (call.frame < Time.frameCount && Ready(call) && !Step(call)) routines.Remove(call);
-            foreach (var d in destroys.Where(d => d.due <= Time.now + 1e-4).ToArray())
+            foreach (var d in destroys.Where(d => Due(d.due)).ToArray())
             {
                 destroys.Remove(d);
                 if (d.obj is GameObject g) Kill(g);
@@ -412,9 +412,12 @@ namespace UnityEngine
             foreach (var b in g.components.OfType<MonoBehaviour>().ToArray()) Send(b, message, arg);
         }
 
+        /// <summary>Whether a time has come, allowing for the rounding of the 0.02 s steps.</summary>
+        static bool Due(double time) => time <= Time.now + 1e-4;
+
         static bool Ready(Call call) => call.wait switch
         {
-            WaitForSeconds w => Time.now + 1e-4 >= call.due,
+            WaitForSeconds w => Due(call.due),
             AsyncOperation op => op.isDone,
             _ => true,
         };

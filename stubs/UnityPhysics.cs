@@ -81,12 +81,12 @@ namespace UnityEngine
         static Collider[] Colliders() => Engine.All<Collider>().Where(c => c.enabled).ToArray();
 
         /// <summary>The nearest sphere on the mask's layers that the ray enters from outside.</summary>
-        static bool Cast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask, bool triggers, out RaycastHit hitInfo)
+        static bool Cast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask, bool triggers, out RaycastHit hitInfo, Collider[] colliders = null)
         {
             var d = direction.normalized;
             float best = maxDistance;
             GameObject found = null;
-            foreach (var c in Colliders())
+            foreach (var c in colliders ?? Colliders())
             {
                 if ((layerMask & 1 << c.gameObject.layer) == 0 || c.isTrigger && !triggers) continue;
                 var oc = origin - c.transform.position;
@@ -139,7 +139,7 @@ namespace UnityEngine
             foreach (var ps in Engine.All<ParticleSystem>())
             {
                 ps.hit = default;
-                if (ps.isPlaying && Cast(ps.transform.position, ps.transform.forward, 100, ~4, false, out ps.hit))
+                if (ps.isPlaying && Cast(ps.transform.position, ps.transform.forward, 100, ~4, false, out ps.hit, cols))
                     Engine.SendAll(ps.gameObject, "OnParticleCollision", ps.hit.gameObject);
             }
         }
