@@ -17,6 +17,7 @@ public class CameraSmoothFollow : MonoBehaviour
         distance = followStats.distance;
         height = followStats.height;
         damping = followStats.heightDamping;
+        rotationDamping = followStats.rotationDamping;
     }
     
     void FixedUpdate () {

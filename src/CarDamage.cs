@@ -46,8 +46,8 @@ public class CarDamage : MonoBehaviour
             ChangeTexture();
             // Detaches the grandparent link, so the object must have a parent.
             transform.parent.transform.parent = null;
-            // Enemy-tagged cars advance the sub-objective here, again immediately below, and once
-            // more after four seconds in Wait.
+            // Enemy-tagged cars advance the sub-objective here and other mission cars below, once
+            // each; environment cars leave it alone.
             if(tag=="Enemy")
             {
                 GameManager.instance.updateSubObjective();
@@ -62,6 +62,7 @@ public class CarDamage : MonoBehaviour
             ShowupText.SetActive(true);
             }
             Invoke("DisableText",1.2f);
+            if(tag!="Enemy" && !forEnvironment)
             GameManager.instance.updateSubObjective();
         }
     }

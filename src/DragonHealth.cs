@@ -27,8 +27,8 @@ public class DragonHealth : MonoBehaviour
     {
         health -= damage;
         healthbar.fillAmount -= damage/100;
-        // There is no isDead guard, but Destroy removes the object at the end of the frame.
-        if(health<=0)
+        // isDead keeps later hits in the same frame, before Destroy takes effect, from scoring again.
+        if(health<=0 && !isDead)
         {
             isDead = true;
             PlayerPrefs.SetInt("score", PlayerPrefs.GetInt("score")+100);

@@ -146,8 +146,8 @@ public class PlaneController : MonoBehaviour
             if(h>0.8f){
                 transform.eulerAngles=new Vector3(transform.eulerAngles.x,transform.eulerAngles.y+rotationSpeedH,0);
                 planeBody.localEulerAngles=new Vector3(0,0,planeBody.localEulerAngles.z-tiltSpeedMesh);
-                // Clamp's min of 0 exceeds its max of -30, so the result is not a range limit.
-                planeBody.localEulerAngles=new Vector3(planeBody.localEulerAngles.x,planeBody.localEulerAngles.y,Mathf.Clamp(planeBody.localEulerAngles.z-tiltSpeedMesh,0,-30));
+                // ClampAngle reads the right roll as negative, so it is held within -30 to 0.
+                planeBody.localEulerAngles=new Vector3(planeBody.localEulerAngles.x,planeBody.localEulerAngles.y,Mathf.Clamp(ClampAngle(planeBody.localEulerAngles.z-tiltSpeedMesh),-30,0));
             }
             else if(h<-0.8f){
                 transform.eulerAngles=new Vector3(transform.eulerAngles.x,transform.eulerAngles.y-rotationSpeedH,0);

@@ -33,6 +33,8 @@ public class TouchAim : MonoBehaviour
 		// snapping to zero.
 		orbitX = objectToRotateH.localEulerAngles.y;
 		orbitY = objectToRotateV.localEulerAngles.x;
+		// An upward pitch reads as an angle near 360; it is taken as negative for the clamp.
+		if (orbitY > 180f) orbitY -= 360f;
 	}
 
     public void OnDrag(BaseEventData data)

@@ -313,6 +313,7 @@ public class UIManager1 : MonoBehaviour
         if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
         {
             ConsoliAds.Instance.ShowRewardedVideo(5);
+            RemoveRewardedVideoCallBacks();
             ConsoliAds.onRewardedVideoAdCompletedEvent += RewardedVideoCallBackForCoins;
         }
     }
@@ -331,6 +332,7 @@ public class UIManager1 : MonoBehaviour
         if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
         {
             ConsoliAds.Instance.ShowRewardedVideo(5);
+            RemoveRewardedVideoCallBacks();
             ConsoliAds.onRewardedVideoAdCompletedEvent += RewardedVideoCallBackForHealth;
             moreHealthDailog.gameObject.SetActive(false);
             // Restores the time scale that ShowHealthPopUp lowered to 0.01.
@@ -349,6 +351,20 @@ public class UIManager1 : MonoBehaviour
         gameLoseDailog.gameObject.SetActive(false);
     }
 
+    // A video that is skipped or fails leaves its handler subscribed, so each new video and the
+    // scene's end drop the handlers still waiting.
+    void RemoveRewardedVideoCallBacks()
+    {
+        ConsoliAds.onRewardedVideoAdCompletedEvent -= RewardedVideoCallBackForCoins;
+        ConsoliAds.onRewardedVideoAdCompletedEvent -= RewardedVideoCallBackForHealth;
+        ConsoliAds.onRewardedVideoAdCompletedEvent -= RewardedVideoCallBackForTime;
+    }
+
+    void OnDestroy()
+    {
+        RemoveRewardedVideoCallBacks();
+    }
+
     public void ShowHealthPopUp()
     {
         Time.timeScale = 0.01f;
@@ -360,6 +376,7 @@ public class UIManager1 : MonoBehaviour
         if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
         {
             ConsoliAds.Instance.ShowRewardedVideo(5);
+            RemoveRewardedVideoCallBacks();
             ConsoliAds.onRewardedVideoAdCompletedEvent += RewardedVideoCallBackForTime;
             moreTimeDailog.gameObject.SetActive(false);
             Time.timeScale = 1f;

@@ -339,6 +339,8 @@ namespace UnityEngine
             g.transform.parent = null;
             Mark(g);
             Activate(g, false);
+            foreach (var b in g.transform.GetComponentsInChildren<Behaviour>())
+                if (b.awoken) Send(b, "OnDestroy");
         }
 
         static void Mark(GameObject g)

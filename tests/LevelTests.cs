@@ -130,11 +130,7 @@ public class LevelTests : Play
     {
         Load("GamePlay");
         Do("click GameManager.StartMission", "wait 0.02");
-        Find<EnemyShooter>().ReduceEnemyHealth(150);
-        Find<CarDamage>().ReduceCarHealth(20);
-        Find<DragonHealth>().GetDamage(100);
-        Find<EnemyShark>().GetDamage();
-        Find<Barrels>().Destroy();
+        DestroyTargets();
         Do("wait 4.2");
         Assert.Equal(0, Obj("Objective1").transform.childCount);
         Assert.True(GameManager.instance.TimerRef.stop);
@@ -159,6 +155,29 @@ public class LevelTests : Play
         PlayerPrefs.SetInt("CurrentLevel", 8);
         Do("click UIManager1.UnlockNextLevel");
         Assert.Equal(1, PlayerPrefs.GetInt("FreeKill"));
+    }
+
+    [Fact]
+    public void J12_AWreckedRoadsideCarDoesNotHoldBackAWinInTheLastSeconds()
+    {
+        Load("GamePlay");
+        var roadside = Object.Instantiate(Obj("CarGroup"), Vector3.zero, Quaternion.identity).transform.GetComponentInChildren<CarDamage>();
+        roadside.forEnvironment = true;
+        Do("click GameManager.StartMission", "wait 295");
+        DestroyTargets();
+        Do("wait 3.5");
+        roadside.ReduceCarHealth(20);
+        Do("wait 5");
+        Assert.True(Shown("WinDialog"));
+    }
+
+    static void DestroyTargets()
+    {
+        Find<EnemyShooter>().ReduceEnemyHealth(150);
+        Find<CarDamage>().ReduceCarHealth(20);
+        Find<DragonHealth>().GetDamage(100);
+        Find<EnemyShark>().GetDamage();
+        Find<Barrels>().Destroy();
     }
 
     [Fact]
@@ -269,5 +288,14 @@ public class LevelTests : Play
         Assert.Equal("100", Part<Text>("Coins").text);
         Do("click UIManager1.ShowRewardedVideoForHealth", "wait 0.1");
         Assert.Equal(100, Score);
+        Do("click UIManager1.ShowRewardedVideoForCoins");
+        ConsoliAds.Instance.CancelInvoke("Watched"); // the video is skipped
+        Do("click UIManager1.ShowRewardedVideoForHealth", "wait 0.1");
+        Assert.Equal(100, Score);
+        Do("click UIManager1.ShowRewardedVideoForCoins");
+        ConsoliAds.Instance.CancelInvoke("Watched");
+        Load("GamePlay");
+        Do("click UIManager1.ShowRewardedVideoForCoins", "wait 0.1");
+        Assert.Equal(200, Score);
     }
 }
