@@ -25,7 +25,7 @@ public class BulletScript : MonoBehaviour
 
     void OnParticleCollision(GameObject other)
     {
-        ParticlePhysicsExtensions.GetCollisionEvents(part, other, collisionEvents);
+        part.GetCollisionEvents(other, collisionEvents);
         
         // An Enemy may carry either an EnemyShooter or a CarDamage; a shooter takes priority when
         // both are present.

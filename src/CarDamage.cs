@@ -45,7 +45,7 @@ public class CarDamage : MonoBehaviour
             GetComponent<Animation>().Play();
             ChangeTexture();
             // Detaches the grandparent link, so the object must have a parent.
-            transform.parent.transform.parent = null;
+            transform.parent.parent = null;
             // Enemy-tagged cars advance the sub-objective here and other mission cars below, once
             // each; environment cars leave it alone.
             if(tag=="Enemy")

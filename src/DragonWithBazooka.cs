@@ -26,7 +26,7 @@ public class DragonWithBazooka : MonoBehaviour
             {
               // Each projectile inherits the muzzle's rotation, so it fires along the direction
               // the muzzle points.
-              GameObject g =  Instantiate(bazooka,bullet.position,bullet.rotation);
+              Instantiate(bazooka,bullet.position,bullet.rotation);
             }
         }
 }

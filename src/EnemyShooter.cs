@@ -113,7 +113,7 @@ public class EnemyShooter : MonoBehaviour
             anime.SetBool("Shoot", false);
         }
         
-        mainCanvas.transform.transform.LookAt(target);
+        mainCanvas.transform.LookAt(target);
 
         transform.LookAt(target);
 

@@ -158,7 +158,7 @@ public class GameManager : MonoBehaviour
 			player.GetComponent<PlaneController>().enabled=false;
 			// The blast effect and the player are both destroyed after 2 seconds; the lose screen
 			// follows 3 seconds after the hit.
-			GameObject blast1=Instantiate(blast,player.position,player.rotation) as GameObject;
+			GameObject blast1=Instantiate(blast,player.position,player.rotation);
 			Destroy(blast1,2);
 			Invoke ("LoseDelay", 3f);
 			Destroy(player.gameObject,2f);

@@ -92,7 +92,7 @@ public class MissileMover : MonoBehaviour
     IEnumerator DestroyTraffic(GameObject obj)
     {
         Debug.Log("came here to for coroutine in run ");
-        obj.GetComponent<TSSimpleCar>().transform.position=new Vector3(5000,5000,5000);
+        obj.transform.position=new Vector3(5000,5000,5000);
         yield return new WaitForSeconds(0);
 
 
