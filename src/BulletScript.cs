@@ -13,8 +13,8 @@ public class BulletScript : MonoBehaviour
     public bool isDragon;
     ParticleSystem part;
     List<ParticleCollisionEvent> collisionEvents;
-    bool once;
-    bool once1;
+    bool oncePlayer;
+    bool onceDragon;
     // Start is called before the first frame update
     void Start()
     {
@@ -45,12 +45,12 @@ public class BulletScript : MonoBehaviour
         {
             // Player damage is applied at most once per 0.5 s per bullet system, because
             // collisions arrive every frame while particles touch.
-            if(!once)
+            if(!oncePlayer)
             {
-                once = true;
+                oncePlayer = true;
                 Debug.Log("coming to attack player");
                 GameManager.instance.ReducePlayerHealth(damage);
-                Invoke("DelayDamage",0.5f);
+                Invoke("DelayPlayerDamage",0.5f);
             }
             
         }
@@ -58,11 +58,11 @@ public class BulletScript : MonoBehaviour
         {
             // Dragons take a fixed 20 rather than damage, and a bullet system flagged isDragon
             // never hurts another dragon.
-            if(!once1 && !isDragon)
+            if(!onceDragon && !isDragon)
             {
-                once1 = true;
+                onceDragon = true;
                 other.GetComponent<DragonHealth>().GetDamage(20);
-                Invoke("DelayDamage1",0.5f);
+                Invoke("DelayDragonDamage",0.5f);
             }
             
         }
@@ -76,14 +76,14 @@ public class BulletScript : MonoBehaviour
         
     }
 
-    void DelayDamage()
+    void DelayPlayerDamage()
     {
-        once = false;
+        oncePlayer = false;
     }
 
-    void DelayDamage1()
+    void DelayDragonDamage()
     {
-        once1 = false;
+        onceDragon = false;
     }
 
    

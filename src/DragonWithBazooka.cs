@@ -22,11 +22,11 @@ public class DragonWithBazooka : MonoBehaviour
 
         public void FireMissile()
         {
-            foreach(Transform bullet in muzzle)
+            foreach(Transform muzzlePoint in muzzle)
             {
               // Each projectile inherits the muzzle's rotation, so it fires along the direction
               // the muzzle points.
-              Instantiate(bazooka,bullet.position,bullet.rotation);
+              Instantiate(bazooka,muzzlePoint.position,muzzlePoint.rotation);
             }
         }
 }

@@ -68,10 +68,10 @@ public class MissileMover : MonoBehaviour
 
         // Taken before the self-destroy below, so the blast centre is the missile's position at
         // impact.
-        Vector3 exportLocation=transform.position;
+        Vector3 explosionPosition=transform.position;
 
          // Explosion
-        Collider[] colliders = Physics.OverlapSphere(exportLocation, 4);
+        Collider[] colliders = Physics.OverlapSphere(explosionPosition, 4);
         foreach (Collider hit in colliders)
         {
             Rigidbody rb = hit.GetComponent<Rigidbody>();
@@ -82,7 +82,7 @@ public class MissileMover : MonoBehaviour
                 rb.isKinematic=false;
                 // Force 250 falls off to zero at the 4-unit edge, matching the overlap radius,
                 // with an upward lift of 3.
-                rb.AddExplosionForce(250, exportLocation, 4, 3);
+                rb.AddExplosionForce(250, explosionPosition, 4, 3);
             } 
         }
 

@@ -102,9 +102,9 @@ public class UIManager1 : MonoBehaviour
             }
         }
         // Every listed source is muted except the first, which stays audible over the end screen.
-        foreach (AudioSource sort in stopAudios)
+        foreach (AudioSource source in stopAudios)
         {
-            sort.mute = true;
+            source.mute = true;
         }
         stopAudios[0].mute = false;
     }
@@ -167,9 +167,9 @@ public class UIManager1 : MonoBehaviour
         // Kept above zero, so time-scaled updates still crawl at a thousandth of normal speed
         // rather than stopping.
         Time.timeScale = 0.001f;
-        foreach (AudioSource sort in stopAudios)
+        foreach (AudioSource source in stopAudios)
         {
-            sort.enabled = false;
+            source.enabled = false;
         }
         pauseDailog.gameObject.SetActive(true);
     }
@@ -178,9 +178,9 @@ public class UIManager1 : MonoBehaviour
     {
         PlayButtonSound();
         Time.timeScale = 1f;
-        foreach (AudioSource sort in stopAudios)
+        foreach (AudioSource source in stopAudios)
         {
-            sort.enabled = true;
+            source.enabled = true;
         }
         if (Dragon.activeInHierarchy)
         {
